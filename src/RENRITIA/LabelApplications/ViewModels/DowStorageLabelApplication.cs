@@ -1,0 +1,42 @@
+using DYMO.CrossPlatform.Common;
+using DYMO.CrossPlatform.Common.Interfaces;
+using DYMO.CrossPlatform.Services.Interfaces;
+using DYMO.CrossPlatform.Services.ServiceImplementations.LabelApplicationService;
+using DYMO.CrossPlatform.Services.ServiceImplementations.PreferenceService;
+using DYMO.LabelAPI;
+using DYMO.LabelAPI.Interfaces;
+using DYMO.LabelTemplates.Resources.Localization;
+
+namespace RENRITIA.LabelApplications.ViewModels
+{
+    /// <summary>
+    /// Template for this media. On continuous media it uses a growing dynamic layout; otherwise a
+    /// dynamic layout.
+    /// </summary>
+    [DYMOLabelApplicationExport(typeof(ILabelApplication), "DowStorage", typeof(DYMO.LabelTemplates.Resources.Localization.LabelApps), false, true, "", 12, "DowStorage", true)]
+    public class DowStorageLabelApplication : BaseLabelApplication, IDYMOCloneable
+    {
+        public override ILayoutManager CreateLayoutManager()
+        {
+            return CreateLayoutManager(this.ConsumableService.CurrentLabelInfo);
+        }
+
+        /// <summary>
+        /// Continuous media grows with its content; any other media gets a plain dynamic layout.
+        /// </summary>
+        public override ILayoutManager CreateLayoutManager(ILabelInfo<IPaperInfo> labelInfo)
+        {
+            if (labelInfo is IContinuousLabelInfo)
+            {
+                return LayoutManagerFactory.Create<IGrowingDynamicLayoutManager>();
+            }
+
+            return LayoutManagerFactory.Create<IDynamicLayoutManager>();
+        }
+
+        public object Clone()
+        {
+            return new DowStorageLabelApplication();
+        }
+    }
+}
