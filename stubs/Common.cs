@@ -47,7 +47,7 @@ namespace DYMO.CrossPlatform.Common.Interfaces
 
         public void StartThread(Action action, int priority)
         {
-            this._thread = new Thread(() => action()) { IsBackground = true, Priority = (ThreadPriority)priority };
+            this._thread = new Thread(action.Invoke) { IsBackground = true, Priority = (ThreadPriority)priority };
             this._thread.Start();
         }
 
