@@ -47,7 +47,9 @@ namespace Tests
             Host.Start(Host.Tape());
             var edits = Host.Service<IDYMOEventService>().GetEvent<StartWithTextEditEvent>();
 
-            ((IDefaultLabel)Host.App("Simple")).InitializeLabel();
+            var simple = (IDefaultLabel)Host.App("Simple");
+            simple.InitializeLabel();
+            simple.InitializeLabel();
 
             var label = (Label)Host.Service<ILabelService>().CurrentLabel;
             Assert.Equal(Host.MinimumLength, label.MinimumLength);

@@ -43,6 +43,7 @@ namespace Tests
             Assert.DoesNotContain(texts, t => t.StartsWith("Resource:"));
             Assert.Equal(texts, Texts(service.GetTemplatesForAppAndLabel("Shipping", tape)));
             Assert.Contains("Resource:FROM", Texts(service.GetLabelTemplates("Shipping")));
+            Assert.Contains("Resource:MrRonAndrew", Texts(service.GetLabelTemplates("Address")));
         }
 
         [Fact]
@@ -50,6 +51,7 @@ namespace Tests
         {
             var media = Host.DieCut(EPaperPlatform.TwinTurboInline);
             Host.Start(media);
+            Assert.Empty(Host.Service<ILabelTemplateService>().LabelTemplates);
             Host.Service<ILabelApplicationService>().CurrentLabelApplication = Host.Export("Address");
 
             var templates = Host.Service<ILabelTemplateService>().LabelTemplates;
@@ -68,6 +70,7 @@ namespace Tests
 
             service.InitializeTemplates();
 
+            Assert.Contains("Resource:Patient", Texts(service.GetLabelTemplates("Medical")));
             Assert.Contains("Patient", Texts(service.GetTemplatesForAppAndLabel("Medical", media)));
             Assert.Contains("Owner", Texts(service.GetTemplatesForAppAndLabel("Veterinary", media)));
         }

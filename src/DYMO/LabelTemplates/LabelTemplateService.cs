@@ -31,8 +31,8 @@ namespace DYMO.LabelTemplates
         private IThreadHelper _templateThread;
 
         /// <summary>
-        /// The keyword is empty when no label application is current, and that empty key then
-        /// reaches GetTemplatesForAppAndLabel.
+        /// The keyword is empty when no label application is current, and LabelTemplates then
+        /// returns no templates.
         /// </summary>
         private string TemplateKeyword
         {
@@ -145,6 +145,10 @@ namespace DYMO.LabelTemplates
         {
             get
             {
+                if (string.IsNullOrEmpty(TemplateKeyword))
+                {
+                    return (new EnumerableCollection<ILabel<ILayoutManager>>());
+                }
                 return (GetTemplatesForAppAndLabel(TemplateKeyword, CurrentLabelInfo));
             }
         }
@@ -198,14 +202,19 @@ namespace DYMO.LabelTemplates
         }
 
         /// <summary>
-        /// Returns unlocalized clones, without joining the loader thread or resizing to any label
-        /// info. A keyword missing from the dictionary throws.
+        /// Waits for the background load like GetTemplatesForAppAndLabel, then returns unlocalized
+        /// clones, without resizing to any label info. A keyword that no application has throws.
         /// </summary>
         public IEnumerableCollection<ILabel<ILayoutManager>> GetLabelTemplates(string appKeyword)
         {
-            if (_allTemplates.Count == 0)
+            if (_templateThread != null)
             {
-                LoadAllTemplates();
+                _templateThread.Join();
+            }
+
+            if (!_allTemplates.ContainsKey(appKeyword))
+            {
+                LoadTemplatesForApp(appKeyword);
             }
             // now reverse resolve templates
             EnumerableCollection<ILabel<ILayoutManager>> templates = new EnumerableCollection<ILabel<ILayoutManager>>();

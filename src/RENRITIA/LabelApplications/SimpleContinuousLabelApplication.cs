@@ -45,8 +45,9 @@ namespace RENRITIA.LabelApplications
             this.LabelService.CurrentLabel = label;
 
 
-            // Each call subscribes again and overwrites the ticket. The handler unsubscribes
-            // itself after its first run.
+            // A subscription from an earlier call that has not fired yet is dropped first. The
+            // handler unsubscribes itself after its first run.
+            UnsubscribeStartEvent();
             StartWithTextEditTicket = (EventService.GetEvent<StartWithTextEditEvent>().Subscribe(OnStartWithTextEdit));
 
         }
