@@ -5,7 +5,6 @@ using System.IO;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
 using System.Reflection;
-using System.Resources;
 using DYMO.CrossPlatform.Common.Interfaces;
 using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI;
@@ -124,7 +123,7 @@ namespace DYMO.LabelTemplates
         }
         #endregion
 
-        #region Pubics
+        #region Publics
 
         /// <summary>
         /// Loading is started at most once, because the thread helper is only created while
@@ -362,7 +361,6 @@ namespace DYMO.LabelTemplates
         /// </summary>
         private string ExtractResource(string templateString)
         {
-            string retVal = templateString;
             if (templateString == null)
             {
                 return ("");
@@ -372,15 +370,14 @@ namespace DYMO.LabelTemplates
                 if (templateString.StartsWith("Resource:"))
                 {
                     string resourceKey = templateString.Substring("Resource:".Length);
-                    ResourceManager manager = TemplateStringsLoc.ResourceManager;
                     if (string.IsNullOrEmpty(resourceKey))
                     {
                         return ("");
                     }
-                    return (manager.GetString(resourceKey));
+                    return (TemplateStringsLoc.ResourceManager.GetString(resourceKey));
                 }
             }
-            return (retVal);
+            return (templateString);
         }
         #endregion
 
