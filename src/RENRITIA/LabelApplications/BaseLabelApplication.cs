@@ -304,11 +304,10 @@ namespace RENRITIA.LabelApplications
                         //and fixed the imported issue
                         this.CurrentLabel.LabelInfo = labelInfo;
                     }
-                    catch (ArgumentException e)
+                    catch (ArgumentException)
                     {
                         // An ArgumentException from the setter is swallowed, and the label keeps
                         // its previous LabelInfo.
-                        string error = e.ToString();
                     }
 
                 }
